@@ -11,10 +11,10 @@ namespace Uninstall_Setup
         {
             try
             {
-                 string strtemp = string.Empty;
+                string productCodeText = string.Empty;
                 if (File.Exists(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"ProductCode.dat"))
                 {
-                    strtemp = GetIniSetting(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"ProductCode.dat", "Section ProductCode", "ProductCode");
+                    productCodeText = GetIniSetting(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"ProductCode.dat", "Section ProductCode", "ProductCode");
                 }
                 else
                 {
@@ -24,7 +24,7 @@ namespace Uninstall_Setup
 
                 Guid productCode;
                 // An empty or malformed code exits without any message.
-                if (strtemp != "" && Guid.TryParse(strtemp, out productCode))
+                if (productCodeText != "" && Guid.TryParse(productCodeText, out productCode))
                 {
                   
                     Process process = new Process();
