@@ -20,7 +20,7 @@ for i in $(seq 10); do [ -s "$log" ] && break; sleep 0.5; done
 
 setup
 mono "$dir/Uninstall_Setup.exe" & pid=$!
-win=$(timeout 60 xdotool search --sync --name "Example Corp." | head -1)
+win=$(timeout 60 xdotool search --sync --onlyvisible --name "Example Corp." | head -1)
 [ -n "$win" ] && xdotool windowfocus --sync "$win" key Return
 for i in $(seq 20); do kill -0 $pid 2>/dev/null || break; sleep 0.5; done
 ! kill -0 $pid 2>/dev/null && [ -n "$win" ] && [ ! -e "$log" ]; check "no ProductCode.dat shows the Example Corp. box" $?
